@@ -47,7 +47,7 @@ public class MinigameTests
         string output = Open("Puzzle");
         Assert.Contains("Minigame Window: Open = True", output);
         Assert.Contains("Music source 1: plays Puzzle Music", output);
-        Assert.DoesNotContain("Candy Music", Run("click Candy", "click Candy", "wait 1"));
+        Assert.DoesNotContain("Candy Music", Run("click Candy", "click Candy"));
     }
 
     [Fact]

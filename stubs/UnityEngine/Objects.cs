@@ -32,8 +32,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-            GameObject root = original as GameObject ?? ((Component)(Object)original).gameObject;
-            Copy(root, parent, map);
+            Copy((GameObject)(Object)original, parent, map);
 
             object Map(object value)
             {
@@ -240,7 +239,6 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {
     }
