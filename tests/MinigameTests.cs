@@ -1,16 +1,12 @@
 using System.Linq;
 using Xunit;
+using static DesktopTests;
 
 public class MinigameTests
 {
     public MinigameTests()
     {
         Desktop.Load();
-    }
-
-    static string Run(params string[] commands)
-    {
-        return DesktopTests.Run(commands);
     }
 
     static string Open(string icon)
