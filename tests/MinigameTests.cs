@@ -11,7 +11,7 @@ public class MinigameTests
 
     static string Open(string icon)
     {
-        return Run("wait 10", "click " + icon, "click " + icon, "wait 0.1");
+        return Run("wait 10", "click " + icon, "click " + icon);
     }
 
     // Answers each line puzzle rightly by the background shown, up to Puzzle Victory.

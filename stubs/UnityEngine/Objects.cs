@@ -265,15 +265,19 @@ namespace UnityEngine
         public static void Frame()
         {
             s_Running = true;
-            foreach (MonoBehaviour behaviour in Active().Where(b => !b.m_Awoken))
+            // What a Start instantiates is started in the same frame, before any Update.
+            while (Active().Any(b => !b.m_Started))
             {
-                behaviour.m_Awoken = true;
-                Call(behaviour, "Awake");
-            }
-            foreach (MonoBehaviour behaviour in Active().Where(b => !b.m_Started))
-            {
-                behaviour.m_Started = true;
-                Call(behaviour, "Start");
+                foreach (MonoBehaviour behaviour in Active().Where(b => !b.m_Awoken))
+                {
+                    behaviour.m_Awoken = true;
+                    Call(behaviour, "Awake");
+                }
+                foreach (MonoBehaviour behaviour in Active().Where(b => !b.m_Started))
+                {
+                    behaviour.m_Started = true;
+                    Call(behaviour, "Start");
+                }
             }
             foreach (MonoBehaviour behaviour in Active().Where(b => b.m_Started))
                 Call(behaviour, "Update");
