@@ -77,6 +77,7 @@ public class MinigameTests
         Assert.Contains("Candy Player Jump: plays", output);
         Assert.Contains("Candy Victory: plays", output);
         Assert.DoesNotContain("Candy Death", output);
+        Assert.DoesNotContain("Candy Player Jump", Run("press Mouse0"));
         Assert.Contains("Candy Tick: shown", Run("wait 4"));
     }
 

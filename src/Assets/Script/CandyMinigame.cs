@@ -53,6 +53,7 @@ public class CandyMinigame : Minigame
     public void CompletedMinigame()
     {
         m_MinigameBeaten = true;
+        m_GameBegun = false;
 
         m_GameManager.PlaySound("Candy Victory", m_GameManager.transform.position, 0.4f);
         m_VictoryPanelAnimator.SetTrigger("Victory");
