@@ -14,16 +14,18 @@ public class MinigameTests
         return Run("wait 10", "click " + icon, "click " + icon);
     }
 
-    // Answers each line puzzle rightly by the background shown, up to Puzzle Victory.
+    // The right answer to the line puzzle shown, by its background.
+    static string RightAnswer()
+    {
+        string look = Run("look");
+        return "click Answer " + new[] { 2, 0, 1 }[look[look.IndexOf(": Line Puzzle ") + 14] - '1'];
+    }
+
     static string SolvePuzzle()
     {
         string output = Open("Puzzle");
         for (int i = 0; i < 3; i++)
-        {
-            string look = Run("look");
-            int shown = look[look.IndexOf(": Line Puzzle ") + 14] - '1';
-            output += Run("click Answer " + new[] { 2, 0, 1 }[shown], "click Next");
-        }
+            output += Run(RightAnswer(), "click Next");
         return output;
     }
 
@@ -56,6 +58,14 @@ public class MinigameTests
         output = Run("wait 0.2");
         Assert.Contains("Puzzle Tick: shown", output);
         Assert.Contains("Minigame Window: Open = False", output);
+    }
+
+    [Fact]
+    public void PuzzleAnswerClickedTwiceCountsOnce()
+    {
+        Open("Puzzle");
+        Run(RightAnswer(), RightAnswer(), "click Next");
+        Assert.DoesNotContain("Puzzle Victory", Run(RightAnswer(), "click Next"));
     }
 
     [Fact]

@@ -90,7 +90,8 @@ public class LinePuzzleMinigame : MonoBehaviour
 
     private void CorrectAnswer()
     {
-        m_CompletedLinePuzzles.Add(m_CurrentLinePuzzle);
+        if (!m_CompletedLinePuzzles.Contains(m_CurrentLinePuzzle))
+            m_CompletedLinePuzzles.Add(m_CurrentLinePuzzle);
         m_NextPuzzleButton.SetActive(true);
 
         m_GameManager.PlaySound("Correct Answer", m_GameManager.transform.position, 0.2f);
