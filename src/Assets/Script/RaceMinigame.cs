@@ -39,7 +39,7 @@ public class RaceMinigame : Minigame
         if (!m_CanPress)
             return;
 
-        m_PlayerSlider.value -= 0.0005f;
+        m_PlayerSlider.value -= 0.03f * Time.deltaTime;
 
         if (Input.GetKeyDown(KeyCode.A))
         {
@@ -75,9 +75,9 @@ public class RaceMinigame : Minigame
             m_DButtonImage.sprite = m_DUnpressed;
         }
 
-        m_EnemySlider1.value += m_EnemySpeed1;
-        m_EnemySlider2.value += m_EnemySpeed2;
-        m_EnemySlider3.value += m_EnemySpeed3;
+        m_EnemySlider1.value += m_EnemySpeed1 * Time.deltaTime;
+        m_EnemySlider2.value += m_EnemySpeed2 * Time.deltaTime;
+        m_EnemySlider3.value += m_EnemySpeed3 * Time.deltaTime;
 
         if(m_PlayerSlider.value >= 1)
         {
@@ -122,9 +122,9 @@ public class RaceMinigame : Minigame
     private void RaceDelay()
     {
         m_CanPress = true;
-        m_EnemySpeed1 = Random.Range(0.001f, 0.00145f);
-        m_EnemySpeed2 = Random.Range(0.001f, 0.00145f);
-        m_EnemySpeed3 = Random.Range(0.001f, 0.00145f);
+        m_EnemySpeed1 = Random.Range(0.06f, 0.087f);
+        m_EnemySpeed2 = Random.Range(0.06f, 0.087f);
+        m_EnemySpeed3 = Random.Range(0.06f, 0.087f);
     }
 
     private void OnDestroy()
