@@ -120,8 +120,10 @@ public class MinigameTests
     [Fact]
     public void LoggingOutClosesTheMinigame()
     {
-        Open("Candy");
-        Assert.Contains("Minigame Window: Open = False", Run("click Start", "click Logout"));
+        WinCandy();
+        string output = Run("click Start", "click Logout");
+        Assert.Contains("Minigame Window: Open = False", output);
+        Assert.Contains("Candy Tick: shown", output);
     }
 
     [Fact]

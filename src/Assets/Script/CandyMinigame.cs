@@ -84,4 +84,12 @@ public class CandyMinigame : Minigame
     {
         m_GameBegun = true;
     }
+
+    private void OnDestroy()
+    {
+        if (m_MinigameBeaten)
+        {
+            CompleteMinigame();
+        }
+    }
 }
